@@ -418,7 +418,7 @@ namespace SCLFileGenerator
 				dSCLDocument.DocumentElement.SetAttribute("xmlns:commonSA","commonSA.dravevio.com");
 
 				//Get the Schema location Attribute
-				sDocumentSchemaLocation=dSCLDocument.DocumentElement.GetAttribute("xsi:schemaLocation");
+				sDocumentSchemaLocation=dSCLDocument.DocumentElement.GetAttribute("schemaLocation", "http://www.w3.org/2001/XMLSchema-instance");
 				sSchemaLocationStringBuilder.Append(sDocumentSchemaLocation);
 				//Append DRAVEVIO Schema File - Note this is designated to 
 				//xsi:schemaLocation="61850.com:SCL file:///c:/SCL.xsd
@@ -427,7 +427,7 @@ namespace SCLFileGenerator
 				sSchemaLocationStringBuilder.Append(" commonSA.dravevio.com "+sSchemaLocation+"commonSA.xsd");
 
 				//Update the final schema location
-				dSCLDocument.DocumentElement.SetAttribute("xsi:schemaLocation", sSchemaLocationStringBuilder.ToString());
+				dSCLDocument.DocumentElement.SetAttribute("schemaLocation", "http://www.w3.org/2001/XMLSchema-instance", sSchemaLocationStringBuilder.ToString());
 				bStatus=true;
 			}
 			return bStatus;

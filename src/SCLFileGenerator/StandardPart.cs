@@ -509,7 +509,7 @@ namespace SCLFileGenerator
 				dSCLDocument.DocumentElement.SetAttribute("xmlns:xsi" ,"http://www.w3.org/2001/XMLSchema-instance");
 				// sSchemaLocation is joined directly to "SCL.xsd", so it needs its own trailing
 				// separator. For example, "schemas/" gives "schemas/SCL.xsd".
-				dSCLDocument.DocumentElement.SetAttribute("xsi:schemaLocation" ,"http://www.iec.ch/61850/2003/SCL " + sSchemaLocation + "SCL.xsd");
+				dSCLDocument.DocumentElement.SetAttribute("schemaLocation", "http://www.w3.org/2001/XMLSchema-instance", "http://www.iec.ch/61850/2003/SCL " + sSchemaLocation + "SCL.xsd");
 				bCompleted = true;
 			}
 			return bCompleted;
@@ -532,13 +532,13 @@ namespace SCLFileGenerator
                 {
                     dSCLDocument.DocumentElement.SetAttribute("xmlns", "http://www.iec.ch/61850/2006/SCL");
                     dSCLDocument.DocumentElement.SetAttribute("xmlns:xsi", "http://www.w3.org/2001/XMLSchema-instance");
-                    dSCLDocument.DocumentElement.SetAttribute("xsi:schemaLocation", "http://www.iec.ch/61850/2006/SCL " + sSchemaLocation + "SCL.xsd");
+                    dSCLDocument.DocumentElement.SetAttribute("schemaLocation", "http://www.w3.org/2001/XMLSchema-instance", "http://www.iec.ch/61850/2006/SCL " + sSchemaLocation + "SCL.xsd");
                 }
                 else
                 {
                     dSCLDocument.DocumentElement.SetAttribute("xmlns", "http://www.iec.ch/61850/2003/SCL");
                     dSCLDocument.DocumentElement.SetAttribute("xmlns:xsi", "http://www.w3.org/2001/XMLSchema-instance");
-                    dSCLDocument.DocumentElement.SetAttribute("xsi:schemaLocation", "http://www.iec.ch/61850/2003/SCL " + sSchemaLocation + "SCL.xsd");
+                    dSCLDocument.DocumentElement.SetAttribute("schemaLocation", "http://www.w3.org/2001/XMLSchema-instance", "http://www.iec.ch/61850/2003/SCL " + sSchemaLocation + "SCL.xsd");
                 }
 
                 bCompleted = true;

@@ -320,8 +320,8 @@ namespace SCLFileGenerator
 											}
 											XmlElement esldPrivate = aTargetSCL.CreateElement("Private", m_sTargetNameSpaceURI);
 											esldPrivate.SetAttribute("type", "DRAVEVIO SLD");
-											XmlElement line = aTargetSCL.CreateElement("esld", "Line", m_sTargetNameSpaceURI);
-											XmlElement endpoint = aTargetSCL.CreateElement("esld", "StopAt", m_sTargetNameSpaceURI);
+											XmlElement line = aTargetSCL.CreateElement("esld", "Line", schemaEsld);
+											XmlElement endpoint = aTargetSCL.CreateElement("esld", "StopAt", schemaEsld);
 											pos_x = attribute_pos.m_iPosX * LASTX;
 											pos_y = attribute_pos.m_iPosY * LASTX; 
 											endpoint.SetAttribute("x", schemaSxy, pos_x.ToString());
@@ -418,13 +418,11 @@ namespace SCLFileGenerator
 								case Direction.DOWN:
 									cnode.SetAttribute("dir",schemaEsld,"south");
 									break;
-								// In this ground mapping LEFT is written as "east" and RIGHT as
-								// "west", which is the opposite of GetEsldDirection.
 								case Direction.LEFT:
-									cnode.SetAttribute("dir",schemaEsld,"east");
+									cnode.SetAttribute("dir",schemaEsld,"west");
 									break;
 								case Direction.RIGHT:
-									cnode.SetAttribute("dir",schemaEsld,"west");
+									cnode.SetAttribute("dir",schemaEsld,"east");
 									break;
 							}
 						}else if(node_item.m_iX!=0 || node_item.m_iY!=0)
@@ -621,7 +619,7 @@ namespace SCLFileGenerator
 									cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
 									break;
 								case "71":	
-									src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='120']]" ;
+									src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='121']]" ;
 									cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
 									break;
 								}
