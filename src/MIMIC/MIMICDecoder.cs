@@ -41,7 +41,7 @@ namespace MIMIC
 						foreach (XmlAttribute atdAttribute in eChild.Attributes)
 							if (atdAttribute.Name != "x" && atdAttribute.Name != "y")
 								obj.m_hAttributes[atdAttribute.Name] = atdAttribute.Value;
-						obj.m_aNodes = ReadNodes(eChild);
+						ReadNodes(eChild, obj.m_aNodes);
 						m_aObjects.Add(obj);
 						break;
 					case "Node":
@@ -50,7 +50,7 @@ namespace MIMIC
 					case "Busbar":
 						Busbar busbar = new Busbar();
 						busbar.m_sBusbarName = eChild.GetAttribute("name");
-						busbar.m_aNodes = ReadNodes(eChild);
+						ReadNodes(eChild, busbar.m_aNodes);
 						m_aBusbars.Add(busbar);
 						break;
 					case "Ground":
@@ -108,14 +108,12 @@ namespace MIMIC
 		}
 
 		/// <summary>
-		/// Reads the Node children of an element.
+		/// Adds the Node children of an element to the list.
 		/// </summary>
-		private static ArrayList ReadNodes(XmlElement eParent)
+		private static void ReadNodes(XmlElement eParent, ArrayList aNodes)
 		{
-			ArrayList aNodes = new ArrayList();
 			foreach (XmlElement eNode in eParent.SelectNodes("Node"))
 				aNodes.Add(ReadNode(eNode));
-			return aNodes;
 		}
 
 		private static Node ReadNode(XmlElement eNode)

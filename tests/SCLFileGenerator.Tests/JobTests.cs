@@ -10,17 +10,17 @@ namespace SCLFileGenerator.Tests
 	/// </summary>
 	public class JobTests
 	{
-		private static XmlDocument GenerateFeeder(MIMICDecoder oMimic, FunctionTree oTree, string sThirdApplication)
+		private static XmlDocument GenerateFeeder(FunctionTree oTree, string sSecondApplication, MIMICDecoder oMimic = null)
 		{
 			return Generate(
-				new[] { oTree.Application("CB.xml", BREAKER), oTree.Application("DC.xml", sThirdApplication) },
+				new[] { oTree.Application("CB.xml", BREAKER), oTree.Application("DC.xml", sSecondApplication) },
 				new[] { oTree.Write(@"Functions\System\Dev.xml", DEVICE) }, oMimic);
 		}
 
 		[Fact]
 		public void MergesSclFunctionsAndMandatoryElements()
 		{
-			XmlDocument oSCL = GenerateFeeder(null, new FunctionTree(), DISCONNECTOR);
+			XmlDocument oSCL = GenerateFeeder(new FunctionTree(), DISCONNECTOR);
 
 			Assert.Equal("Hdr,IED1", Values(oSCL, "/s:SCL/s:Header/@id|/s:SCL/s:IED/@name"));
 			// The mandatory LN goes in before the merged LNs: system function first, then the applications.
@@ -36,7 +36,7 @@ namespace SCLFileGenerator.Tests
 		[Fact]
 		public void AddsPrivatePart()
 		{
-			XmlDocument oSCL = GenerateFeeder(null, new FunctionTree(), SAObjects("IO", ""));
+			XmlDocument oSCL = GenerateFeeder(new FunctionTree(), SAObjects("IO", ""));
 
 			Assert.Equal("IO", Values(oSCL, "//s:IED/s:Private[@type='DRAVEVIO_CommonSA_FBDescription']/c:SAObjects/c:Object/c:Name"));
 			Assert.Equal("", Values(oSCL, "//c:Object/c:Menu|//c:Object/c:Parameters"));
@@ -49,7 +49,7 @@ namespace SCLFileGenerator.Tests
 		[Fact]
 		public void BuildsSubstationFromLogicalNodes()
 		{
-			XmlDocument oSCL = GenerateFeeder(null, new FunctionTree(), DISCONNECTOR);
+			XmlDocument oSCL = GenerateFeeder(new FunctionTree(), DISCONNECTOR);
 
 			// The Substation goes in before the IED.
 			Assert.Equal("IED1", Values(oSCL, "/s:SCL/s:Substation/following-sibling::*[1]/@name"));
@@ -62,12 +62,11 @@ namespace SCLFileGenerator.Tests
 		public void LaysOutSubstationFromMimic()
 		{
 			FunctionTree oTree = new FunctionTree();
-			XmlDocument oSCL = GenerateFeeder(
+			XmlDocument oSCL = GenerateFeeder(oTree, DISCONNECTOR,
 				oTree.Mimic("<Object type='1' x='10' y='6' id='1' label='CB'><Node name='Busbar1/N1' x='10' y='2'/><Node name='N2'/></Object>" +
 					"<Object type='11' x='10' y='10' id='2'><Node name='N2'/><Node name='N3'/></Object>" +
 					"<Node name='N2'/><Node name='N3'/><Busbar name='Busbar1'><Node name='Busbar1/N1'/></Busbar>" +
-					"<Triangle x='10' y='14' dir='DOWN'><Node name='N3'/></Triangle>"),
-				oTree, DISCONNECTOR);
+					"<Triangle x='10' y='14' dir='DOWN'><Node name='N3'/></Triangle>"));
 
 			// Q5 has no drawing object and is removed.
 			Assert.Equal("Q01,Q3,IFL1", Values(oSCL, "//s:Bay/s:ConductingEquipment/@name"));
