@@ -41,6 +41,7 @@ namespace SCLFileGenerator
 				// Must run before any Get method, because the queries depend on m_sSourceNSPrefix
 				// and m_SourceNamespaceManager. If the file has no default namespace, the prefix
 				// stays "" and the names are matched unqualified.
+				m_sSourceNSPrefix = "";
 				SetNamespaceManager(ref m_dMandatoryElements,1);
 				bStatus=true;
 			}
@@ -212,8 +213,8 @@ namespace SCLFileGenerator
 					{
 						eReportControl=(XmlElement)dReportControlsEnumerator.Current;
 						if(eReportControl!=null)
-							//Using datset as the key
-							dReportControlsHash.Add(eReportControl.GetAttribute("datSet"),eReportControl);
+							//Using datset as the key; a later ReportControl for the same data set replaces an earlier one
+							dReportControlsHash[eReportControl.GetAttribute("datSet")]=eReportControl;
 					}
 				}
 			}

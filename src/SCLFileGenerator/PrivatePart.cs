@@ -48,11 +48,10 @@ namespace SCLFileGenerator
 					eIEDElement.InsertBefore(
 						aTargetSCL.ImportNode(ePrivatePart,true),
 						eAppendBeforeElement);
+					bSuccessStatus = true;
 				}
 			}
 
-			// bSuccessStatus is never set to true here, so callers always receive false whatever
-			// happened.
 			return bSuccessStatus;
 		}
 		
@@ -364,7 +363,7 @@ namespace SCLFileGenerator
 										//Update the LN which matches our FunctionType
 										sXPath="/"+m_sTargetNSPrefix+"SCL/"+m_sTargetNSPrefix+"IED/"+
 							m_sTargetNSPrefix+"AccessPoint/"+m_sTargetNSPrefix+"Server/"+m_sTargetNSPrefix+"LDevice/"+
-							m_sTargetNSPrefix+"LN[contains(@lnType,'"+sFBType+"')]";
+							m_sTargetNSPrefix+"LN[@lnType]";
 						
 										XmlNodeList dLNTypeNodeList =dSCLDocument.SelectNodes(sXPath,m_TargetNamespaceManager);										
 										if(dLNTypeNodeList!=null && dLNTypeNodeList.Count>0)
@@ -373,7 +372,8 @@ namespace SCLFileGenerator
 											for(int nLNTypeIndex=0;nLNTypeIndex<dLNTypeNodeList.Count;nLNTypeIndex++)
 											{
 												eLNTypeElement =(XmlElement)dLNTypeNodeList.Item(nLNTypeIndex);
-												if(eLNTypeElement!=null)
+												// The function type is matched in code, so a quote in it cannot break the query.
+												if(eLNTypeElement!=null && eLNTypeElement.GetAttribute("lnType").IndexOf(sFBType,StringComparison.Ordinal)>-1)
 												{
 													//also this element has to be appended before DOI
 													sElements=new string[]{"DOI"};
@@ -392,9 +392,9 @@ namespace SCLFileGenerator
 							}
 						}
 					}
+					bStatus=true;
 				}
 			}
-			// bStatus is never set, so this method always returns false.
 			return bStatus;
 		}
 

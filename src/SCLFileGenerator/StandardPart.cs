@@ -412,9 +412,7 @@ namespace SCLFileGenerator
 				// Check all the DataSets
 				if (eLN0 != null)
 				{
-					// Source DataSets are probed by position, 1 to 8 only. The loop stops at the
-					// first position with no matching FCDA, so a match in a later DataSet after a
-					// gap is never reached.
+					// Source DataSets are probed by position, 1 to 8 only.
 					for(;iAmount<9 ;iAmount++)
 					{
 						sReportPath = "/" + m_sSourceNSPrefix + "SCL/" + m_sSourceNSPrefix + "IED/" + m_sSourceNSPrefix + "AccessPoint/" +
@@ -484,8 +482,6 @@ namespace SCLFileGenerator
 								}
 							}
 						}
-						// No more matching data sets
-						else break;
 					}
 				}
 			}
@@ -830,11 +826,9 @@ namespace SCLFileGenerator
 
 				eLN0 = (XmlElement) aTargetSCL.SelectSingleNode(sPath,m_TargetNamespaceManager);
 				sPath = m_sTargetNSPrefix + "DataSet";
-				// eLN0 is dereferenced here before the null test below, so a target without LN0
-				// throws at this point.
-				nlDataSets = eLN0.SelectNodes(sPath,m_TargetNamespaceManager);
+				nlDataSets = (eLN0 == null) ? null : eLN0.SelectNodes(sPath,m_TargetNamespaceManager);
 				sPath = m_sTargetNSPrefix + "ReportControl";
-				nlReports = eLN0.SelectNodes(sPath,m_TargetNamespaceManager);
+				nlReports = (eLN0 == null) ? null : eLN0.SelectNodes(sPath,m_TargetNamespaceManager);
 				if (eLN0 != null && nlDataSets != null && nlReports != null)
 				{
 					eLN0LastChild = XmlUtils.GetElement(ref eLN0, ref sLastChildPathArr,ref m_TargetNamespaceManager,ref m_sTargetNSPrefix);
@@ -929,7 +923,7 @@ namespace SCLFileGenerator
 						eVal.InnerText = sLNType+"_"+sFunctionName;
 					}
 				}
-
+				bSucceeded = true;
 			}
 			return bSucceeded;
 		}

@@ -532,11 +532,9 @@ namespace SCLFileGenerator
 				{
 					node = (XmlElement) myEnumerator.Current;					
 					iedname = node.GetAttribute("name");
-					// The "//" path finds LDevices anywhere in the document, not only those under
-					// the current IED, so with several IEDs each LDevice is processed once per IED
-					// under that IED's name.
-					src = "//" + m_sTargetNSPrefix + "LDevice";
-					XmlNodeList ldNodeList = aTargetSCL.SelectNodes(src, m_TargetNamespaceManager);
+					// Only the LDevices under the current IED are taken, under that IED's name.
+					src = ".//" + m_sTargetNSPrefix + "LDevice";
+					XmlNodeList ldNodeList = node.SelectNodes(src, m_TargetNamespaceManager);
 					XmlElement ldnode = null;
 					IEnumerator myEnumerator1 = ldNodeList.GetEnumerator();
 					while(myEnumerator1.MoveNext())

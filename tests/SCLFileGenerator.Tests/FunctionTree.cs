@@ -38,7 +38,9 @@ namespace SCLFileGenerator.Tests
 			LN("CB", "XCBR", "120", "CB_XCBR") + LN("CB", "CSWI", "120", "CB_CSWI"),
 			"<LNodeType id='CB_LLN0' lnClass='LLN0'/><LNodeType id='CB_XCBR' lnClass='XCBR'/><LNodeType id='CB_CSWI' lnClass='CSWI'/>" +
 			"<DOType id='DPC'/><EnumType id='Dbpos'/>");
-		public static readonly string DISCONNECTOR = Scl("DC-1", "",
+		public static readonly string DISCONNECTOR = Scl("DC-1",
+			"<DataSet name='ESW'><FCDA prefix='ESW' lnClass='XSWI' lnInst='124' fc='ST'/></DataSet>" +
+			"<DataSet name='DCO'><FCDA prefix='DCO' lnClass='XSWI' lnInst='122' fc='ST'/></DataSet><ReportControl name='rcbDCO' datSet='DCO'/>",
 			LN("DCO", "XSWI", "122", "DC_XSWI") + LN("ESW", "XSWI", "124", "DC_XSWI"),
 			"<LNodeType id='DC_LLN0' lnClass='LLN0'/><LNodeType id='DC_XSWI' lnClass='XSWI'/><LNodeType id='CB_XCBR' lnClass='XCBR'/>" +
 			"<DOType id='DPC'/><EnumType id='Dbpos'/>");

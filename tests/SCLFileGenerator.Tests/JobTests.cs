@@ -44,6 +44,10 @@ namespace SCLFileGenerator.Tests
 			Assert.Equal("1,DEV,2,CB,3,IO", Values(oSCL, "//c:Component/@id|//c:FBRef"));
 			Assert.Equal("2", Values(oSCL, "//s:LN[@lnType='CB_XCBR']/s:Private[@type='DRAVEVIO_CommonSA_FunctionInstanceRef']"));
 			Assert.Equal("m", Values(oSCL, "//s:IED/s:Private[@type='Mand']"));
+
+			FunctionTree oTree = new FunctionTree();
+			XmlDocument oQuoted = Generate(new[] { oTree.Application("CB.xml", BREAKER), oTree.Application("OB.xml", Scl("O&apos;B-1", "", LN("", "GGIO", "5", "O&apos;B_GGIO"), "")) }, new string[0]);
+			Assert.Equal("2", Values(oQuoted, "//s:LN[@inst='5']/s:Private"));
 		}
 
 		[Fact]
@@ -56,6 +60,12 @@ namespace SCLFileGenerator.Tests
 			Assert.Equal("LLN0,GGIO", Values(oSCL, "//s:Bay[@name='BAY']/s:LNode/@lnClass"));
 			Assert.Equal("Q01,CBR,Q3,DIS,Q5,DIS", Values(oSCL, "//s:Bay/s:ConductingEquipment/@*[name()='name' or name()='type']"));
 			Assert.Equal("XCBR,CSWI", Values(oSCL, "//s:ConductingEquipment[@name='Q01']/s:LNode/@lnClass"));
+
+			// Each IED's own logical devices are listed once, under its name.
+			FunctionTree oTree = new FunctionTree();
+			XmlDocument oTwoIEDs = Generate(new[] { oTree.Application("TWO.xml", Scl("TWO-1", "", LN("", "PTOC", "1", "P"), "").Replace("</IED>",
+				"</IED><IED name='U'><AccessPoint name='AP1'><Server><LDevice inst='LD1'><LN0 lnClass='LLN0' inst='' lnType='U'/></LDevice></Server></AccessPoint></IED>")) }, new string[0]);
+			Assert.Equal("IED1,LD0,IED1,LD0,IED1,LD0,U,LD1", Values(oTwoIEDs, "//s:Bay/s:LNode/@*[name()='iedName' or name()='ldInst']"));
 		}
 
 		[Fact]

@@ -45,8 +45,10 @@ namespace SCLFileGenerator.Tests
 			// DISCONNECTOR repeats CB_XCBR, DPC and Dbpos; CB_LLN0 and DC_LLN0 are of class LLN0.
 			Assert.Equal("DEV_LLN0,M_GGIO,DEV_LPHD,CB_XCBR,CB_CSWI,DC_XSWI,DPC,Dbpos,LPL", Values(oSCL, "//s:DataTypeTemplates/*/@id"));
 			Assert.Equal("120,120", Values(oSCL, "//s:LN0/s:DataSet[@name='CB']/s:FCDA/@lnInst"));
+			// DCO's FCDAs stand in the second data set of DISCONNECTOR's LN0.
+			Assert.Equal("StatUrg,CB,DCO,ESW", Values(oSCL, "//s:LN0/s:DataSet/@name"));
 			// The mandatory rcbMand is left out: rcbCB already names the data set CB.
-			Assert.Equal("rcbCB,rcbStatUrg", Values(oSCL, "//s:LN0/s:ReportControl/@name"));
+			Assert.Equal("rcbCB,rcbDCO,rcbStatUrg", Values(oSCL, "//s:LN0/s:ReportControl/@name"));
 		}
 
 		[Fact]
