@@ -45,6 +45,7 @@ namespace SCLFileGenerator.Tests
 			Assert.Equal("2", Values(oSCL, "//s:LN[@lnType='CB_XCBR']/s:Private[@type='DRAVEVIO_CommonSA_FunctionInstanceRef']"));
 			Assert.Equal("m", Values(oSCL, "//s:IED/s:Private[@type='Mand']"));
 
+			// A quote in the function type is matched like any other character.
 			FunctionTree oTree = new FunctionTree();
 			XmlDocument oQuoted = Generate(new[] { oTree.Application("CB.xml", BREAKER), oTree.Application("OB.xml", Scl("O&apos;B-1", "", LN("", "GGIO", "5", "O&apos;B_GGIO"), "")) }, new string[0]);
 			Assert.Equal("2", Values(oQuoted, "//s:LN[@inst='5']/s:Private"));
