@@ -101,6 +101,16 @@ namespace SCLFileGenerator.Tests
 		}
 
 		/// <summary>
+		/// Generates a feeder: BREAKER and the second application, with DEVICE as the system function.
+		/// </summary>
+		public static XmlDocument GenerateFeeder(FunctionTree oTree, string sSecondApplication, MIMICDecoder oMimic = null)
+		{
+			return Generate(
+				new[] { oTree.Application("CB.xml", BREAKER), oTree.Application("DC.xml", sSecondApplication) },
+				new[] { oTree.Write(@"Functions\System\Dev.xml", DEVICE) }, oMimic);
+		}
+
+		/// <summary>
 		/// Joins the values (attributes) or texts (elements) that the XPath selects with ",".
 		/// Prefixes: s (SCL), c (commonSA), sxy and esld.
 		/// </summary>

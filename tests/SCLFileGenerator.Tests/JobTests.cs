@@ -1,5 +1,4 @@
 using System.Xml;
-using MIMIC;
 using Xunit;
 using static SCLFileGenerator.Tests.FunctionTree;
 
@@ -10,13 +9,6 @@ namespace SCLFileGenerator.Tests
 	/// </summary>
 	public class JobTests
 	{
-		private static XmlDocument GenerateFeeder(FunctionTree oTree, string sSecondApplication, MIMICDecoder oMimic = null)
-		{
-			return Generate(
-				new[] { oTree.Application("CB.xml", BREAKER), oTree.Application("DC.xml", sSecondApplication) },
-				new[] { oTree.Write(@"Functions\System\Dev.xml", DEVICE) }, oMimic);
-		}
-
 		[Fact]
 		public void MergesSclFunctionsAndMandatoryElements()
 		{

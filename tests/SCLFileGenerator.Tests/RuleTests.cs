@@ -37,10 +37,7 @@ namespace SCLFileGenerator.Tests
 		[Fact]
 		public void MergesTypesDataSetsAndReportControlsOnce()
 		{
-			FunctionTree oTree = new FunctionTree();
-			XmlDocument oSCL = Generate(
-				new[] { oTree.Application("CB.xml", BREAKER), oTree.Application("DC.xml", DISCONNECTOR) },
-				new[] { oTree.Write(@"Functions\System\Dev.xml", DEVICE) });
+			XmlDocument oSCL = GenerateFeeder(new FunctionTree(), DISCONNECTOR);
 
 			// DISCONNECTOR repeats CB_XCBR, DPC and Dbpos; CB_LLN0 and DC_LLN0 are of class LLN0.
 			Assert.Equal("DEV_LLN0,M_GGIO,DEV_LPHD,CB_XCBR,CB_CSWI,DC_XSWI,DPC,Dbpos,LPL", Values(oSCL, "//s:DataTypeTemplates/*/@id"));
