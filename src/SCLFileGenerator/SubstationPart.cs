@@ -106,7 +106,7 @@ namespace SCLFileGenerator
 						 this.m_sTargetNSPrefix + "Bay/" + 
 						 this.m_sTargetNSPrefix + "ConductingEquipment";
 					bool virtual_obj=false,virtual_conductingequipment=false;
-					ArrayList neqconducting_set=new ArrayList();
+					ArrayList virtual_copies=new ArrayList();
 					#region Look for virtual condition
 					// Snapshot taken before the virtual copies are appended, so the copies
 					// themselves are never cloned again.
@@ -163,11 +163,11 @@ namespace SCLFileGenerator
 								}
 								if(obj.m_byObjectType == cellID)
 								{
-									XmlNode copyed_node=theCell.Clone();
+									XmlNode copied_node=theCell.Clone();
 									XmlAttribute attr=aTargetSCL.CreateAttribute("virtual");
 									attr.Value="true";
-									copyed_node.Attributes.Append(attr);
-									neqconducting_set.Add(copyed_node);
+									copied_node.Attributes.Append(attr);
+									virtual_copies.Add(copied_node);
 								}
 							}
 						}
@@ -175,7 +175,7 @@ namespace SCLFileGenerator
 					}
 					// Clones are appended only after the enumeration has finished, so the bay is
 					// not changed while the node list is being walked.
-					foreach(XmlElement vcell in neqconducting_set)
+					foreach(XmlElement vcell in virtual_copies)
 					{
 						bay.AppendChild(vcell);
 					}
@@ -189,7 +189,7 @@ namespace SCLFileGenerator
 					IEnumerator myEnumerator1 = list.GetEnumerator();
 					// Scale factor from drawing grid units to SCL coordinates; a grid position of
 					// 10 becomes x="30".
-					int LASTX=3;					
+					int scale=3;					
 					while(myEnumerator1.MoveNext())
 					{
 						child = (XmlElement) myEnumerator1.Current;					
@@ -222,7 +222,7 @@ namespace SCLFileGenerator
 						if(cellID!=0)
 						{							
 							bool object_match=false;
-							Ground attribute_pos=null;
+							Ground ground_pos=null;
 							virtual_conductingequipment=false;
 							try
 							{
@@ -249,8 +249,8 @@ namespace SCLFileGenerator
 								// element.
 								if(obj.m_byObjectType == cellID && virtual_conductingequipment==virtual_obj)
 								{
-									int pos_x = obj.m_ui16PlaceX * LASTX;
-									int pos_y = obj.m_ui16PlaceY * LASTX; 
+									int pos_x = obj.m_ui16PlaceX * scale;
+									int pos_y = obj.m_ui16PlaceY * scale; 
 									child.SetAttribute("x", schemaSxy, pos_x.ToString());
 									child.SetAttribute("y", schemaSxy, pos_y.ToString());
 									// Set the attributes of the objects
@@ -311,28 +311,28 @@ namespace SCLFileGenerator
 										}
 										
 										// Create a line between grounded terminals
-										if (attribute_pos != null && node.m_sNodeName == "grounded")
+										if (ground_pos != null && node.m_sNodeName == "grounded")
 										{
-											// Copy current position to attribute_pos if it is zero
-											if (attribute_pos.m_iPosX == 0 || attribute_pos.m_iPosY == 0){
-												attribute_pos.m_iPosX = node.m_iX;
-												attribute_pos.m_iPosY = node.m_iY;
+											// Copy current position to ground_pos if it is zero
+											if (ground_pos.m_iPosX == 0 || ground_pos.m_iPosY == 0){
+												ground_pos.m_iPosX = node.m_iX;
+												ground_pos.m_iPosY = node.m_iY;
 											}
 											XmlElement esldPrivate = aTargetSCL.CreateElement("Private", m_sTargetNameSpaceURI);
 											esldPrivate.SetAttribute("type", "DRAVEVIO SLD");
 											XmlElement line = aTargetSCL.CreateElement("esld", "Line", schemaEsld);
 											XmlElement endpoint = aTargetSCL.CreateElement("esld", "StopAt", schemaEsld);
-											pos_x = attribute_pos.m_iPosX * LASTX;
-											pos_y = attribute_pos.m_iPosY * LASTX; 
+											pos_x = ground_pos.m_iPosX * scale;
+											pos_y = ground_pos.m_iPosY * scale; 
 											endpoint.SetAttribute("x", schemaSxy, pos_x.ToString());
 											endpoint.SetAttribute("y", schemaSxy, pos_y.ToString());
-											endpoint.SetAttribute("dir", schemaEsld, GetEsldDirection(attribute_pos.m_eDirection));
+											endpoint.SetAttribute("dir", schemaEsld, GetEsldDirection(ground_pos.m_eDirection));
 											line.AppendChild(endpoint);
 											esldPrivate.AppendChild(line);
 											terminal.AppendChild(esldPrivate);
 										}
 										else if(node.m_sNodeName == "grounded")
-										attribute_pos = new Ground(node.m_iX, node.m_iY, Direction.UP);
+										ground_pos = new Ground(node.m_iX, node.m_iY, Direction.UP);
 										child.AppendChild(terminal);
 									}
 									object_match=true;
@@ -359,31 +359,31 @@ namespace SCLFileGenerator
 					Triangle triangle=MimicDecoder.GetTriangleSymbol();
 					if(triangle!=null)
 					{
-						int pos_x=triangle.m_iPosX*LASTX;
-						int pos_y=triangle.m_iPosY*LASTX;
-						XmlElement cboy = aTargetSCL.CreateElement("ConductingEquipment", m_sTargetNameSpaceURI);
-						cboy.SetAttribute("name", "IFL1");
-						cboy.SetAttribute("desc", "in/out feeder");
-						cboy.SetAttribute("type", "IFL");
-						cboy.SetAttribute("x", schemaSxy, pos_x.ToString());
-						cboy.SetAttribute("y", schemaSxy, pos_y.ToString());
+						int pos_x=triangle.m_iPosX*scale;
+						int pos_y=triangle.m_iPosY*scale;
+						XmlElement equipment = aTargetSCL.CreateElement("ConductingEquipment", m_sTargetNameSpaceURI);
+						equipment.SetAttribute("name", "IFL1");
+						equipment.SetAttribute("desc", "in/out feeder");
+						equipment.SetAttribute("type", "IFL");
+						equipment.SetAttribute("x", schemaSxy, pos_x.ToString());
+						equipment.SetAttribute("y", schemaSxy, pos_y.ToString());
 						if(triangle.m_eDirection==Direction.DOWN||
 							triangle.m_eDirection==Direction.UP)
-							cboy.SetAttribute("dir",schemaSxy,"vertical");
+							equipment.SetAttribute("dir",schemaSxy,"vertical");
 						else if(triangle.m_eDirection==Direction.LEFT||
 							triangle.m_eDirection==Direction.RIGHT)
-							cboy.SetAttribute("dir",schemaSxy,"horizontal");
-						bay.AppendChild(cboy);
-						XmlElement termymboy = aTargetSCL.CreateElement("Terminal", m_sTargetNameSpaceURI);
-						termymboy.SetAttribute("connectivityNode", "TEMPLATE/3/BAY/" + triangle.m_Node.m_sNodeName);
-						termymboy.SetAttribute("substationName", "TEMPLATE");
-						termymboy.SetAttribute("voltageLevelName", "3");
-						termymboy.SetAttribute("bayName", "BAY");
-						termymboy.SetAttribute("cNodeName", triangle.m_Node.m_sNodeName);
-						cboy.AppendChild(termymboy);
+							equipment.SetAttribute("dir",schemaSxy,"horizontal");
+						bay.AppendChild(equipment);
+						XmlElement terminal = aTargetSCL.CreateElement("Terminal", m_sTargetNameSpaceURI);
+						terminal.SetAttribute("connectivityNode", "TEMPLATE/3/BAY/" + triangle.m_Node.m_sNodeName);
+						terminal.SetAttribute("substationName", "TEMPLATE");
+						terminal.SetAttribute("voltageLevelName", "3");
+						terminal.SetAttribute("bayName", "BAY");
+						terminal.SetAttribute("cNodeName", triangle.m_Node.m_sNodeName);
+						equipment.AppendChild(terminal);
 					}
 					#endregion
-					#region Draw Node CHID
+					#region Draw Connectivity Nodes
 					ArrayList nodes_all=MimicDecoder.GetNodes();
 					ArrayList ground_array=MimicDecoder.GetGroundSymbols();
 					bool has_ground_symbol=false;
@@ -406,8 +406,8 @@ namespace SCLFileGenerator
 						{
 						if(ground_array!=null && ground_array.Count>0)
 						{
-							int pos_x=((Ground)ground_array[0]).m_iPosX*LASTX;
-							int pos_y=((Ground)ground_array[0]).m_iPosY*LASTX;
+							int pos_x=((Ground)ground_array[0]).m_iPosX*scale;
+							int pos_y=((Ground)ground_array[0]).m_iPosY*scale;
 							cnode.SetAttribute("x",schemaSxy,pos_x.ToString());
 							cnode.SetAttribute("y",schemaSxy,pos_y.ToString());
 							switch(((Ground)ground_array[0]).m_eDirection)
@@ -427,8 +427,8 @@ namespace SCLFileGenerator
 							}
 						}else if(node_item.m_iX!=0 || node_item.m_iY!=0)
 						{
-							int pos_x=node_item.m_iX*LASTX;
-							int pos_y=node_item.m_iY*LASTX;
+							int pos_x=node_item.m_iX*scale;
+							int pos_y=node_item.m_iY*scale;
 							cnode.SetAttribute("x",schemaSxy,pos_x.ToString());
 							cnode.SetAttribute("y",schemaSxy,pos_y.ToString());
 						}
@@ -518,7 +518,7 @@ namespace SCLFileGenerator
 			string src = null;
 			string[] selectedNames = null;
 			XmlElement referenceNode = null;
-			int LASTX=100;
+			int unlistedNumber=100;
 			if (aTargetSCL != null && eBay != null)
 			{	
 				string iedname = null;
@@ -544,18 +544,18 @@ namespace SCLFileGenerator
 						src = m_sTargetNSPrefix + "*[starts-with(name(),'LN') and " +
 							"(starts-with(@lnClass,'LLN0') or starts-with(@lnClass,'P') or starts-with(@lnClass,'RB') or starts-with(@lnClass,'M') or starts-with(@lnClass,'RFUF') or starts-with(@lnClass,'RDRE') or starts-with(@lnClass,'QVVR') or starts-with(@lnClass,'GGIO') or starts-with(@lnClass,'SIMG'))]" ;
 						XmlNodeList lNodeList = ldnode.SelectNodes(src, m_TargetNamespaceManager);
-						XmlElement lnode = null, busbarSectionNode = null;
+						XmlElement lnode = null, logicalNode = null;
 						IEnumerator myEnumerator2 = lNodeList.GetEnumerator();
 						while(myEnumerator2.MoveNext())
 						{
-							busbarSectionNode = (XmlElement) myEnumerator2.Current;
+							logicalNode = (XmlElement) myEnumerator2.Current;
 							lnode = aTargetSCL.CreateElement("LNode", m_sTargetNameSpaceURI);
 							lnode.SetAttribute("iedName", iedname);
 							lnode.SetAttribute("ldInst", ldinstname);
-							lnode.SetAttribute("lnClass", busbarSectionNode.GetAttribute("lnClass"));
-							if (busbarSectionNode.Name != "LN0"){								
-								lnode.SetAttribute("prefix", busbarSectionNode.GetAttribute("prefix"));
-								lnode.SetAttribute("lnInst", busbarSectionNode.GetAttribute("inst"));
+							lnode.SetAttribute("lnClass", logicalNode.GetAttribute("lnClass"));
+							if (logicalNode.Name != "LN0"){								
+								lnode.SetAttribute("prefix", logicalNode.GetAttribute("prefix"));
+								lnode.SetAttribute("lnInst", logicalNode.GetAttribute("inst"));
 							}
 							selectedNames = new string[] { "ConductingEquipment" };
 							// Protection and measurement LNodes are kept ahead of the first
@@ -565,190 +565,190 @@ namespace SCLFileGenerator
 						}//while LN0Pequipments
 						src = m_sTargetNSPrefix + "LN[@lnClass = 'CSWI' or @lnClass = 'CILO' or starts-with(@lnClass,'RSYN') or starts-with(@lnClass,'RREC') or @lnClass = 'XCBR' or @lnClass = 'XSWI']";
 						lNodeList = ldnode.SelectNodes(src, m_TargetNamespaceManager);
-						XmlElement cboy=null;
+						XmlElement equipment=null;
 						IEnumerator myEnumerator3 = lNodeList.GetEnumerator();
-						string lninst=null,prefixx=null;
+						string lninst=null,prefix=null;
 						while(myEnumerator3.MoveNext())
 						{
-							busbarSectionNode = (XmlElement) myEnumerator3.Current;
-							lninst=busbarSectionNode.GetAttribute("inst");
-							prefixx=busbarSectionNode.GetAttribute("prefix");
+							logicalNode = (XmlElement) myEnumerator3.Current;
+							lninst=logicalNode.GetAttribute("inst");
+							prefix=logicalNode.GetAttribute("prefix");
 							// Switching nodes that share an instance number are merged into one
 							// ConductingEquipment; only the first one found creates it.
 							src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='" + lninst + "']]" ;
-							cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+							equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
 							// Support multiple breaker values to cope with new values from PCM600/CAP500
-							if ((cboy == null) && ((lninst.Equals("120"))||(lninst.Equals("80"))||(lninst.Equals("70"))))
+							if ((equipment == null) && ((lninst.Equals("120"))||(lninst.Equals("80"))||(lninst.Equals("70"))))
 							{
 							switch(lninst)
 							{
 								case "120":
 									src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='80']]" ;
-									cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
-									if (cboy == null){
+									equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+									if (equipment == null){
 										src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='70']]" ;
-										cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+										equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
 									}
 									break;
 								case "80":
 									src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='120']]" ;
-									cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
-									if (cboy == null){
+									equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+									if (equipment == null){
 										src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='70']]" ;
-										cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+										equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
 									}
 									break;
 								case "70":
 									src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='80']]" ;
-									cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
-									if (cboy == null){
+									equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+									if (equipment == null){
 										src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='120']]" ;
-										cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+										equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
 									}
 									break;
 								}
 							}
-							if ((cboy == null) && ((lninst.Equals("121"))||(lninst.Equals("71"))))
+							if ((equipment == null) && ((lninst.Equals("121"))||(lninst.Equals("71"))))
 							{
 							switch(lninst)
 							{
 								case "121":
 									src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='71']]" ;
-									cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+									equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
 									break;
 								case "71":	
 									src = m_sTargetNSPrefix + "ConductingEquipment[" + m_sTargetNSPrefix + "LNode[@lnInst='121']]" ;
-									cboy = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
+									equipment = (XmlElement)eBay.SelectSingleNode(src,m_TargetNamespaceManager);
 									break;
 								}
 							}
-							if (cboy == null)
+							if (equipment == null)
 							{
-								cboy = aTargetSCL.CreateElement("ConductingEquipment", m_sTargetNameSpaceURI);
+								equipment = aTargetSCL.CreateElement("ConductingEquipment", m_sTargetNameSpaceURI);
 								if (lninst.Equals("120")||(lninst.Equals("80"))||(lninst.Equals("70")))
 								{
-									cboy.SetAttribute("name", "Q01");
-									cboy.SetAttribute("desc", "Circuit Breaker 1");									
+									equipment.SetAttribute("name", "Q01");
+									equipment.SetAttribute("desc", "Circuit Breaker 1");									
 								}
 								else if (lninst.Equals("121")||(lninst.Equals("71")))
 								{
-									cboy.SetAttribute("name", "Q02");
-									cboy.SetAttribute("desc", "Circuit Breaker 2");		
+									equipment.SetAttribute("name", "Q02");
+									equipment.SetAttribute("desc", "Circuit Breaker 2");		
 								}
 								else if (lninst.Equals("122"))
 								{
-									cboy.SetAttribute("name", "Q3");
-									cboy.SetAttribute("desc", "Disconnector 1");
+									equipment.SetAttribute("name", "Q3");
+									equipment.SetAttribute("desc", "Disconnector 1");
 								}
 								else if (lninst.Equals("123"))
 								{
-									cboy.SetAttribute("name", "Q4");
-									cboy.SetAttribute("desc", "Disconnector 2");
+									equipment.SetAttribute("name", "Q4");
+									equipment.SetAttribute("desc", "Disconnector 2");
 								}
 								else if (lninst.Equals("124"))
 								{
-									cboy.SetAttribute("name", "Q5");
-									cboy.SetAttribute("desc", "Disconnector 3");
+									equipment.SetAttribute("name", "Q5");
+									equipment.SetAttribute("desc", "Disconnector 3");
 								}
 								else if (lninst.Equals("125"))
 								{
-									cboy.SetAttribute("name", "Q6");
-									cboy.SetAttribute("desc", "Disconnector 4");
+									equipment.SetAttribute("name", "Q6");
+									equipment.SetAttribute("desc", "Disconnector 4");
 								}
 								else if (lninst.Equals("126"))
 								{
-									cboy.SetAttribute("name", "Q7");
-									cboy.SetAttribute("desc", "Disconnector 5");
+									equipment.SetAttribute("name", "Q7");
+									equipment.SetAttribute("desc", "Disconnector 5");
 								}
 								else if (lninst.Equals("127"))
 								{
-									cboy.SetAttribute("name", "Q91");
-									cboy.SetAttribute("desc", "Switch Controller 1");
+									equipment.SetAttribute("name", "Q91");
+									equipment.SetAttribute("desc", "Switch Controller 1");
 								}
 								else if (lninst.Equals("128"))
 								{
-									cboy.SetAttribute("name", "Q92");
-									cboy.SetAttribute("desc", "Switch Controller 2");
+									equipment.SetAttribute("name", "Q92");
+									equipment.SetAttribute("desc", "Switch Controller 2");
 								}
 								else if (lninst.Equals("129"))
 								{
-									cboy.SetAttribute("name", "Q93");
-									cboy.SetAttribute("desc", "Switch Controller 3");
+									equipment.SetAttribute("name", "Q93");
+									equipment.SetAttribute("desc", "Switch Controller 3");
 								}
 								else if (lninst.Equals("130"))
 								{
-									cboy.SetAttribute("name", "Q94");
-									cboy.SetAttribute("desc", "Switch Controller 4");
+									equipment.SetAttribute("name", "Q94");
+									equipment.SetAttribute("desc", "Switch Controller 4");
 								}
                                 else if (lninst.Equals("131"))
                                 {
-                                    cboy.SetAttribute("name", "Q95");
-                                    cboy.SetAttribute("desc", "Switch Controller 5");
+                                    equipment.SetAttribute("name", "Q95");
+                                    equipment.SetAttribute("desc", "Switch Controller 5");
                                 }
 								else if (lninst.Equals("132")) 
 								{
-									cboy.SetAttribute("name", "Q96");
-									cboy.SetAttribute("desc", "Switch Controller 6");
+									equipment.SetAttribute("name", "Q96");
+									equipment.SetAttribute("desc", "Switch Controller 6");
 								}
 								else if (lninst.Equals("133"))
 								{
-									cboy.SetAttribute("name", "Q97");
-									cboy.SetAttribute("desc", "Switch Controller 7");
+									equipment.SetAttribute("name", "Q97");
+									equipment.SetAttribute("desc", "Switch Controller 7");
 								}
 								else if (lninst.Equals("134"))
 								{
-									cboy.SetAttribute("name", "Q98");
-									cboy.SetAttribute("desc", "Switch Controller 8");
+									equipment.SetAttribute("name", "Q98");
+									equipment.SetAttribute("desc", "Switch Controller 8");
 								}
 								else if (lninst.Equals("139"))
 								{
-									cboy.SetAttribute("name", "Q11");
-									cboy.SetAttribute("desc", "Three state disconnector 1");
+									equipment.SetAttribute("name", "Q11");
+									equipment.SetAttribute("desc", "Three state disconnector 1");
 								}
 								else if (lninst.Equals("140"))
 								{
-									cboy.SetAttribute("name", "Q12");
-									cboy.SetAttribute("desc", "Three state disconnector 2");
+									equipment.SetAttribute("name", "Q12");
+									equipment.SetAttribute("desc", "Three state disconnector 2");
 								}
 								else 
 								{
 									// Unlisted instances are numbered in order of appearance from
 									// Q100; this counter restarts at 100 on every call and holds
 									// no coordinates.
-									cboy.SetAttribute("name", "Q"+LASTX.ToString());
-									cboy.SetAttribute("desc", "Switching device");
-									LASTX++;
+									equipment.SetAttribute("name", "Q"+unlistedNumber.ToString());
+									equipment.SetAttribute("desc", "Switching device");
+									unlistedNumber++;
 								}
 									// The type comes from the prefix: disconnector and
 									// earthing-switch prefixes give "DIS", and "CB" or the breaker
 									// instances 80, 70 and 71 give "CBR"; anything else gets an
 									// empty type.
-									string target_type=prefixx.ToUpper();
+									string target_type=prefix.ToUpper();
 								if(target_type.Equals("DCO")||
 									target_type.Equals("DCO3")||
 									target_type.Equals("ESW")||
 									target_type.Equals("ESW3"))
-									cboy.SetAttribute("type", "DIS");
+									equipment.SetAttribute("type", "DIS");
 								else
 								if(target_type.Equals("CB")||
 									lninst.Equals("80")||
 									lninst.Equals("70")||
 									lninst.Equals("71"))
-								cboy.SetAttribute("type", "CBR");
+								equipment.SetAttribute("type", "CBR");
 								else
-									cboy.SetAttribute("type","");
+									equipment.SetAttribute("type","");
 
-								eBay.AppendChild(cboy);
+								eBay.AppendChild(equipment);
 							}
-							if (cboy != null)
+							if (equipment != null)
 							{
 								lnode = aTargetSCL.CreateElement("LNode", m_sTargetNameSpaceURI);
 								lnode.SetAttribute("iedName", iedname);
 								lnode.SetAttribute("ldInst", ldinstname);
-								lnode.SetAttribute("lnClass", busbarSectionNode.GetAttribute("lnClass"));								
-								lnode.SetAttribute("lnInst", busbarSectionNode.GetAttribute("inst"));
-								lnode.SetAttribute("prefix", prefixx);
-								cboy.AppendChild(lnode);
+								lnode.SetAttribute("lnClass", logicalNode.GetAttribute("lnClass"));								
+								lnode.SetAttribute("lnInst", logicalNode.GetAttribute("inst"));
+								lnode.SetAttribute("prefix", prefix);
+								equipment.AppendChild(lnode);
 							}
 						}//while LN CSWI XCBR XSWI
 						// Set once any LDevice has been walked, even if that device added nothing.
