@@ -73,7 +73,6 @@ namespace SCLFileGenerator
 			string sSourceVersion = "";
 			string sPrefix = "";
 			int nInst = 0;
-			int nTempInst = 0;
 			if (aTargetSCL != null && aSourceSCL != null)
 			{
 				// Get parameters
@@ -227,11 +226,10 @@ namespace SCLFileGenerator
                                     // int.Parse throws when inst is missing or not numeric. The
                                     // same value is passed as both old and new instance, so lnInst
                                     // in the copied FCDAs is rewritten to its current value.
-                                    nTempInst = int.Parse(eLogicalNode.GetAttribute("inst"));
-                                    nInst = nTempInst;
+                                    nInst = int.Parse(eLogicalNode.GetAttribute("inst"));
                                     sPrefix = eLogicalNode.GetAttribute("prefix");
                                     // Add the data sets and report controls of the node into LN0
-                                    AddDataSets(ref aTargetSCL, ref aSourceSCL, nTempInst, nInst, sNodeID, sPrefix);
+                                    AddDataSets(ref aTargetSCL, ref aSourceSCL, nInst, nInst, sNodeID, sPrefix);
                                 }
 							}
 						}
@@ -395,7 +393,7 @@ namespace SCLFileGenerator
 			XmlElement eLN0 = null;
 			XmlElement eLN0LastChild = null;
 			XmlNodeList nlFCDAs = null;
-			int iAmount = 1;
+			int iPosition = 1;
 			string sName = null;
 			string sReportPath = null;
 			// A new DataSet goes before the first ReportControl or DOI of LN0, because DataSets
@@ -413,13 +411,13 @@ namespace SCLFileGenerator
 				if (eLN0 != null)
 				{
 					// Source DataSets are probed by position, 1 to 8 only.
-					for(;iAmount<9 ;iAmount++)
+					for(;iPosition<9 ;iPosition++)
 					{
 						sReportPath = "/" + m_sSourceNSPrefix + "SCL/" + m_sSourceNSPrefix + "IED/" + m_sSourceNSPrefix + "AccessPoint/" +
 							m_sSourceNSPrefix + "Server/" + m_sSourceNSPrefix + "LDevice/" + 
 							m_sSourceNSPrefix + "LN0/" + m_sSourceNSPrefix  + "DataSet[{0}]/" +
 							m_sSourceNSPrefix + "FCDA[@lnClass='{1}' and @lnInst='{2}' and @prefix='{3}']";
-						sReportPath = string.Format(sReportPath,iAmount,sLNClass,iOldInst,sPrefix);
+						sReportPath = string.Format(sReportPath,iPosition,sLNClass,iOldInst,sPrefix);
 						nlFCDAs = aSourceSCL.SelectNodes(sReportPath,m_SourceNamespaceManager);
 						if (nlFCDAs != null && nlFCDAs.Count > 0)
 						{
@@ -427,7 +425,7 @@ namespace SCLFileGenerator
 							sReportPath = "/" + m_sSourceNSPrefix + "SCL/" + m_sSourceNSPrefix + "IED/" + m_sSourceNSPrefix + "AccessPoint/" +
 								m_sSourceNSPrefix + "Server/" + m_sSourceNSPrefix + "LDevice/" + 
 								m_sSourceNSPrefix + "LN0/" + m_sSourceNSPrefix  + "DataSet[{0}]/@name";
-							sReportPath = string.Format(sReportPath,iAmount);
+							sReportPath = string.Format(sReportPath,iPosition);
 							// The DataSet at this position has just matched, so the name query
 							// returns a node when the DataSet has a name attribute.
 							sName = aSourceSCL.SelectSingleNode(sReportPath,m_SourceNamespaceManager).Value;
@@ -636,9 +634,9 @@ namespace SCLFileGenerator
 			bool bSucceeded = false;
 			string sPath = null;
 			XmlNodeList nlLNTypes = null;
-			XmlElement eLN0 = null;
+			XmlElement eLNodeType = null;
 			XmlElement eDO = null;
-			XmlElement eLN0LastChild = null;
+			XmlElement eLastChild = null;
 			string[] sLastChildPathArr = {"DO"};
 
 			if (aTargetSCL != null && nlLNDOs != null)
@@ -652,17 +650,17 @@ namespace SCLFileGenerator
 				ienum1.Reset();
 				while (ienum1.MoveNext()) 
 				{
-					eLN0 = (XmlElement)ienum1.Current;
-					if (eLN0 != null)
+					eLNodeType = (XmlElement)ienum1.Current;
+					if (eLNodeType != null)
 					{
-						eLN0LastChild = XmlUtils.GetElement(ref eLN0, ref sLastChildPathArr,ref m_TargetNamespaceManager,ref m_sTargetNSPrefix);
+						eLastChild = XmlUtils.GetElement(ref eLNodeType, ref sLastChildPathArr,ref m_TargetNamespaceManager,ref m_sTargetNSPrefix);
 						IEnumerator ienum2 = nlLNDOs.GetEnumerator();
 						ienum2.Reset();
 						while (ienum2.MoveNext())
 						{
 							eDO = (XmlElement) ienum2.Current;
 							if (eDO != null)
-								eLN0.InsertBefore(aTargetSCL.ImportNode(eDO,true),eLN0LastChild);
+								eLNodeType.InsertBefore(aTargetSCL.ImportNode(eDO,true),eLastChild);
 						}
 						bSucceeded = true;
 					}
@@ -769,22 +767,22 @@ namespace SCLFileGenerator
 						{
 							// When both DEL_simple and WYE_simple are referenced, every item is
 							// appended, DEL_limit included, without checking its flag.
-							if ((bDEL_simple && bWYE_simple) != false)
+							if (bDEL_simple && bWYE_simple)
 								eDataTypeTemplates.AppendChild(aTargetSCL.ImportNode(eDOType,true));
 							else
 							{
-								string sTmp  = eDOType.GetAttribute("id");
+								string sID = eDOType.GetAttribute("id");
 								// Ids other than these three are always appended. No duplicate
 								// check is done against DOTypes already in the target.
-								if (sTmp.CompareTo("DEL_simple") == 0 ||
-									sTmp.CompareTo("WYE_simple") == 0 ||
-									sTmp.CompareTo("DEL_limit") == 0)
+								if (sID.CompareTo("DEL_simple") == 0 ||
+									sID.CompareTo("WYE_simple") == 0 ||
+									sID.CompareTo("DEL_limit") == 0)
 								{
-									if (bDEL_simple && (sTmp.CompareTo("DEL_simple") == 0))
+									if (bDEL_simple && (sID.CompareTo("DEL_simple") == 0))
 										eDataTypeTemplates.AppendChild(aTargetSCL.ImportNode(eDOType,true));
-									else if (bWYE_simple && (sTmp.CompareTo("WYE_simple") == 0))
+									else if (bWYE_simple && (sID.CompareTo("WYE_simple") == 0))
 										eDataTypeTemplates.AppendChild(aTargetSCL.ImportNode(eDOType,true));
-									else if (bDEL_limit && (sTmp.CompareTo("DEL_limit") == 0))
+									else if (bDEL_limit && (sID.CompareTo("DEL_limit") == 0))
 										eDataTypeTemplates.AppendChild(aTargetSCL.ImportNode(eDOType,true));
 								}
 								else
@@ -809,7 +807,7 @@ namespace SCLFileGenerator
 			bool bExist = false;
 			string sPath = null;
 			string sDataSetName = null;
-			string sReportControlName = null;
+			string sReportDataSet = null;
 			XmlElement eLN0 = null;
 			XmlElement eReport = null;
 			XmlElement eLN0LastChild = null;
@@ -857,8 +855,8 @@ namespace SCLFileGenerator
 										eReport = (XmlElement) ienum2.Current;
 										if (eReport != null)
 										{
-											sReportControlName = eReport.GetAttribute("datSet");
-											if (sReportControlName.CompareTo(sDataSetName) == 0)
+											sReportDataSet = eReport.GetAttribute("datSet");
+											if (sReportDataSet.CompareTo(sDataSetName) == 0)
 												bExist = true;
 										}
 									}
@@ -892,9 +890,7 @@ namespace SCLFileGenerator
 				sPath = "//" + m_sTargetNSPrefix + "LDevice/" +
 					m_sTargetNSPrefix + "*[starts-with(name(),'LN')]";
 				XmlNodeList nlLNList = dSCLDocument.SelectNodes(sPath,m_TargetNamespaceManager);
-				XmlElement eLN = null;
-				XmlElement eVal = null;
-				XmlElement eSDI = null;
+				XmlElement eDOI = null;
 				string sLNType = null;
 				string  sFunctionName = null;
 				// This selects the Val of DAI "d" under the Beh, Mod, Health and NamPlt DOIs.
@@ -902,20 +898,18 @@ namespace SCLFileGenerator
 					 + m_sTargetNSPrefix + "DAI[@name='d']/"
 					 + m_sTargetNSPrefix + "Val";
 
-				foreach(XmlElement eElement in nlLNList)
+				foreach(XmlElement eLN in nlLNList)
 				{
-					eLN = (XmlElement) eElement;
 					sLNType = eLN.GetAttribute("lnType");
 					XmlNodeList nlDaiNodeList = eLN.SelectNodes(sPath,m_TargetNamespaceManager);
-					foreach(XmlElement nElement in nlDaiNodeList)
+					foreach(XmlElement eVal in nlDaiNodeList)
 					{
-						eVal = (XmlElement)nElement;
 						if (eVal.ParentNode != null)
 						{
 							// The Val's parent is the DAI and the DAI's parent is the DOI, so the
 							// DOI name supplies the suffix.
-							eSDI = (XmlElement) eVal.ParentNode.ParentNode;
-							sFunctionName = eSDI.GetAttribute("name");
+							eDOI = (XmlElement) eVal.ParentNode.ParentNode;
+							sFunctionName = eDOI.GetAttribute("name");
 							if(sFunctionName != null) sFunctionName = sFunctionName.ToUpper();
 						}
 						// The text becomes lnType, an underscore and the upper-cased DOI name. For
@@ -1079,9 +1073,7 @@ namespace SCLFileGenerator
                 
 				if (atdSetPhyNam != null)
 				{
-					sPath = atdSetPhyNam.Value;
-					sPath = sPath.Replace(REPLACE_IED, "NA");
-					atdSetPhyNam.Value = sPath;
+					atdSetPhyNam.Value = atdSetPhyNam.Value.Replace(REPLACE_IED, "NA");
 					bSucceeded = true;
 				}
 			}			
