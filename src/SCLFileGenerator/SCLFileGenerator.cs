@@ -65,8 +65,8 @@ namespace SCLFileGenerator
             XmlDocument oSCLFile = new XmlDocument();
             XmlDocument oFunction = new XmlDocument();
             string sFilePath = null;
-            ArrayList arrOfSystemFunctionIndexes = new ArrayList();
-            ArrayList arrOfApplicationFunctionIndexes = new ArrayList();
+            ArrayList arrOfSystemFunctionIds = new ArrayList();
+            ArrayList arrOfApplicationFunctionIds = new ArrayList();
             ArrayList arrOfFunctionListIndexes = new ArrayList();
             XmlNodeList oLLN0DOIs = null;
             XmlNodeList oLNDOIs = null;
@@ -151,14 +151,14 @@ namespace SCLFileGenerator
                     // must not be null, because its Length is read here.
                     for (int iIndex = 0; iIndex < 2; iIndex++)
                     {
-                        int iPathingLength = 0;
+                        int iPathCount = 0;
 
                         if (iIndex == 0)
-                            iPathingLength = aSystemFunctionFilePaths.Length;
+                            iPathCount = aSystemFunctionFilePaths.Length;
                         else if (iIndex == 1)
-                            iPathingLength = aApplicationFunctionFilePaths.Length;
+                            iPathCount = aApplicationFunctionFilePaths.Length;
 
-                        for (int iCount = 0; iCount < iPathingLength; iCount++)
+                        for (int iCount = 0; iCount < iPathCount; iCount++)
                         {
                             if (iIndex == 0)
                                 sFilePath = aSystemFunctionFilePaths[iCount];
@@ -178,18 +178,16 @@ namespace SCLFileGenerator
                                     // loop below.
                                     if (null != oFunction.DocumentElement && oFunction.DocumentElement.Name == "SCL")
                                     {
-                                        string sFunctionTypeId = "";
-
-                                        sFunctionTypeId = m_StandardPart.AddStandardPart(ref oSCLFile, ref oFunction, ref oLNDOIs);
+                                        string sFunctionTypeId = m_StandardPart.AddStandardPart(ref oSCLFile, ref oFunction, ref oLNDOIs);
 
                                         // A null type id means the file contributed no function
                                         // id, so nothing is listed for it. Duplicate ids are not
                                         // filtered in this loop.
                                         if (null != sFunctionTypeId)
                                             if (iIndex == 0)
-                                                arrOfSystemFunctionIndexes.Add(sFunctionTypeId);
+                                                arrOfSystemFunctionIds.Add(sFunctionTypeId);
                                             else if (iIndex == 1)
-                                                arrOfApplicationFunctionIndexes.Add(sFunctionTypeId);
+                                                arrOfApplicationFunctionIds.Add(sFunctionTypeId);
 
                                         // Records which application indexes were already merged as
                                         // SCL files, so the private-part loop skips them. The
@@ -272,8 +270,8 @@ namespace SCLFileGenerator
 
                                         // A function may already be listed from the standard pass,
                                         // so its id is added only once.
-                                        if (null != sFunctionTypeId && !arrOfApplicationFunctionIndexes.Contains(sFunctionTypeId))
-                                            arrOfApplicationFunctionIndexes.Add(sFunctionTypeId);
+                                        if (null != sFunctionTypeId && !arrOfApplicationFunctionIds.Contains(sFunctionTypeId))
+                                            arrOfApplicationFunctionIds.Add(sFunctionTypeId);
                                     }
                                 }
                                 catch (Exception eX)
@@ -287,7 +285,7 @@ namespace SCLFileGenerator
                         }
 
                     // Add Function List description
-                    m_PrivatePart.AddFunctionListDescriptions(ref oSCLFile, ref arrOfApplicationFunctionIndexes, ref arrOfSystemFunctionIndexes);
+                    m_PrivatePart.AddFunctionListDescriptions(ref oSCLFile, ref arrOfApplicationFunctionIds, ref arrOfSystemFunctionIds);
 
                     // Add lacking Private elements from the Mandatory Elements.
                     XmlNodeList oMandatoryPrivates = m_MandatoryPart.GetPrivates();
@@ -355,8 +353,8 @@ namespace SCLFileGenerator
             XmlDocument oSCLFile = new XmlDocument();
             XmlDocument oFunction = new XmlDocument();
             string sFilePath = null;
-            ArrayList arrOfSystemFunctionIndexes = new ArrayList();
-            ArrayList arrOfApplicationFunctionIndexes = new ArrayList();
+            ArrayList arrOfSystemFunctionIds = new ArrayList();
+            ArrayList arrOfApplicationFunctionIds = new ArrayList();
             ArrayList arrOfFunctionListIndexes = new ArrayList();
             XmlNodeList oLLN0DOIs = null;
             XmlNodeList oLNDOIs = null;
@@ -426,14 +424,14 @@ namespace SCLFileGenerator
                     // aSystemFunctionFilePaths must not be null.
                     for (int iIndex = 0; iIndex < 2; iIndex++)
                     {
-                        int iPathingLength = 0;
+                        int iPathCount = 0;
 
                         if (iIndex == 0)
-                            iPathingLength = aSystemFunctionFilePaths.Length;
+                            iPathCount = aSystemFunctionFilePaths.Length;
                         else if (iIndex == 1)
-                            iPathingLength = aApplicationFunctionFilePaths.Length;
+                            iPathCount = aApplicationFunctionFilePaths.Length;
 
-                        for (int iCount = 0; iCount < iPathingLength; iCount++)
+                        for (int iCount = 0; iCount < iPathCount; iCount++)
                         {
                             if (iIndex == 0)
                                 sFilePath = aSystemFunctionFilePaths[iCount];
@@ -449,15 +447,13 @@ namespace SCLFileGenerator
                                     // Only SCL-rooted files are merged into the standard part.
                                     if (null != oFunction.DocumentElement && oFunction.DocumentElement.Name == "SCL")
                                     {
-                                        string sFunctionTypeId = "";
-
-                                        sFunctionTypeId = m_StandardPart.AddStandardPart(ref oSCLFile, ref oFunction, ref oLNDOIs);
+                                        string sFunctionTypeId = m_StandardPart.AddStandardPart(ref oSCLFile, ref oFunction, ref oLNDOIs);
 
                                         if (null != sFunctionTypeId)
                                             if (iIndex == 0)
-                                                arrOfSystemFunctionIndexes.Add(sFunctionTypeId);
+                                                arrOfSystemFunctionIds.Add(sFunctionTypeId);
                                             else if (iIndex == 1)
-                                                arrOfApplicationFunctionIndexes.Add(sFunctionTypeId);
+                                                arrOfApplicationFunctionIds.Add(sFunctionTypeId);
 
                                         // Marks this application index as handled, so it is
                                         // skipped in the private-part loop.
@@ -535,8 +531,8 @@ namespace SCLFileGenerator
 
                                         // Adds each function id only once, since it may already
                                         // have been listed by the standard pass.
-                                        if (null != sFunctionTypeId && !arrOfApplicationFunctionIndexes.Contains(sFunctionTypeId))
-                                            arrOfApplicationFunctionIndexes.Add(sFunctionTypeId);
+                                        if (null != sFunctionTypeId && !arrOfApplicationFunctionIds.Contains(sFunctionTypeId))
+                                            arrOfApplicationFunctionIds.Add(sFunctionTypeId);
                                     }
                                 }
                                 catch (Exception eX)
@@ -548,7 +544,7 @@ namespace SCLFileGenerator
                         }
 
                     // Add Function List description
-                    m_PrivatePart.AddFunctionListDescriptions(ref oSCLFile, ref arrOfApplicationFunctionIndexes, ref arrOfSystemFunctionIndexes);
+                    m_PrivatePart.AddFunctionListDescriptions(ref oSCLFile, ref arrOfApplicationFunctionIds, ref arrOfSystemFunctionIds);
 
                     // Add lacking Private elements from the Mandatory Elements.
                     XmlNodeList oMandatoryPrivates = m_MandatoryPart.GetPrivates();
