@@ -129,15 +129,15 @@ namespace SCLFileGenerator
 		/// <returns>XmlNodeList object that contains LNodeType elements from loaded document.</returns>		
 		internal XmlNodeList GetLNodeTypes()
 		{
-			XmlNodeList dNodeListLNs=null;
+			XmlNodeList dNodeListLNodeTypes=null;
 			if(m_dMandatoryElements != null && 
 				m_dMandatoryElements.DocumentElement != null)
 			{
 				// Both predicates require lnClass to be present. An LNodeType without lnClass is
 				// excluded from this list as well as from the LN and LLN0 lists.
-				dNodeListLNs=m_dMandatoryElements.SelectNodes("/"+m_sSourceNSPrefix+"SCLElements/"+m_sSourceNSPrefix+"LNodeType[@lnClass!='LN' and @lnClass!='LLN0']",m_SourceNamespaceManager);
+				dNodeListLNodeTypes=m_dMandatoryElements.SelectNodes("/"+m_sSourceNSPrefix+"SCLElements/"+m_sSourceNSPrefix+"LNodeType[@lnClass!='LN' and @lnClass!='LLN0']",m_SourceNamespaceManager);
 			}
-			return dNodeListLNs;
+			return dNodeListLNodeTypes;
 		}
 
 		/// <summary>	 			

@@ -335,12 +335,12 @@ namespace SCLFileGenerator
 									string sFBVersion="";
 									string sFBType="";
 									//Get the FBType and FBVersion from the strings
-									int nPipeIndex=sFBRef.IndexOf("-");
-									if(nPipeIndex>0)
+									int nDashIndex=sFBRef.IndexOf("-");
+									if(nDashIndex>0)
 									{
-										sFBType=sFBRef.Substring(0,nPipeIndex);
-										if(sFBRef.Length>nPipeIndex+1)
-											sFBVersion=sFBRef.Substring(nPipeIndex+1);
+										sFBType=sFBRef.Substring(0,nDashIndex);
+										if(sFBRef.Length>nDashIndex+1)
+											sFBVersion=sFBRef.Substring(nDashIndex+1);
 										XmlElement eComponent =dSCLDocument.CreateElement("commonSA","Component","commonSA.dravevio.com");
 										eComponent.SetAttribute("id",nCounter.ToString());
 										eComponents.AppendChild(eComponent);
