@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Xml;
 using System.Collections;
 
@@ -20,7 +19,7 @@ namespace SCLFileGenerator
             ref XmlNamespaceManager NSManager,
             ref string sNS)
         {
-            XmlElement ele1 = null;
+            XmlElement eElement = null;
             IEnumerator ienum = null;
             string sPath = null;
 
@@ -35,16 +34,16 @@ namespace SCLFileGenerator
                     sPath = sNS + (string)ienum.Current;
                     // The cast throws if the path selects a node that is not an element, such as
                     // an attribute.
-                    ele1 = (XmlElement)sourceElement.SelectSingleNode(sPath, NSManager);
+                    eElement = (XmlElement)sourceElement.SelectSingleNode(sPath, NSManager);
 
-                    // When nothing matches, ele1 keeps the null from the last miss, so the method
+                    // When nothing matches, eElement keeps the null from the last miss, so the method
                     // returns null.
-                    if (ele1 != null)
+                    if (eElement != null)
                         break;
                 }
             }
 
-            return ele1;
+            return eElement;
         }
 
     }
